@@ -1,0 +1,4 @@
+namespace Viz
+{
+    public enum Axis { X, Y, Z }
+}
