@@ -128,11 +128,11 @@ namespace Viz
                     var points = new[]
                              {
                                  new PointF(0, 0),
-                                 new PointF(0, Seismic.Survey.SampleCount.X - 1),
+                                 new PointF(0, Seismic.Survey.SampleCount.Y - 1),
                                  new PointF(
-                                     Seismic.Survey.SampleCount.Y - 1, 
-                                     Seismic.Survey.SampleCount.X - 1),
-                                 new PointF(Seismic.Survey.SampleCount.Y - 1, 0)
+                                     Seismic.Survey.SampleCount.X - 1, 
+                                     Seismic.Survey.SampleCount.Y - 1),
+                                 new PointF(Seismic.Survey.SampleCount.X - 1, 0)
                              };
                     var projectLocation = (float)Seismic.SampleToProjectLocation(Index);
                     return new TimeSlice(TransformPoints(Seismic, points), 

@@ -70,6 +70,7 @@ namespace Viz
 
             if (e.PropertyName == "ZDomain")
             {
+                DisableControllers();
                 CreateFaultModel();
                 InitializeControllers();
             }
@@ -233,6 +234,10 @@ namespace Viz
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Reset:
+                    foreach (ModelController controller in IntersectionControllers.Values)
+                    {
+                        controller.Close();
+                    }
                     IntersectionControllers.Clear();
                     _transformedIntersections.Clear();
                     _model.FaultIntersections.Clear();
