@@ -26,6 +26,12 @@ namespace Viz.Tests
             Assert.False(typed.CanExecute("no"));
             Assert.False(typed.CanExecute(42));
             Assert.True(new RelayCommand<string>(text => { }).CanExecute(42));
+
+            var number = -1;
+            var counter = new RelayCommand<int>(n => number = n, n => n == 0);
+            Assert.True(counter.CanExecute(null));
+            counter.Execute(null);
+            Assert.Equal(0, number);
         }
 
         [Fact]

@@ -51,7 +51,7 @@ namespace Viz
 
         public bool CanExecute(object parameter)
         {
-            return _canExecute == null ? true : (parameter is T || object.ReferenceEquals(parameter, null)) ? _canExecute((T)parameter) : false;
+            return _canExecute == null ? true : (parameter is T || object.ReferenceEquals(parameter, null)) ? _canExecute(object.ReferenceEquals(parameter, null) ? default(T) : (T)parameter) : false;
         }
 
         public event EventHandler CanExecuteChanged
@@ -71,7 +71,7 @@ namespace Viz
 
         public void Execute(object parameter)
         {
-            _execute((T)parameter);
+            _execute(object.ReferenceEquals(parameter, null) ? default(T) : (T)parameter);
         }
 
         #endregion // Non-Generic ICommand Members
