@@ -117,9 +117,9 @@ namespace Viz
 
         private void DisableIntersections()
         {
-            foreach (KeyValuePair<SliceGeometry, ModelController> key in IntersectionControllers)
+            foreach (KeyValuePair<SliceGeometry, ModelController> entry in IntersectionControllers)
             {
-                key.Value.Close();
+                entry.Value.Close();
             }
             IntersectionControllers.Clear();
             _model.FaultIntersections.Clear();

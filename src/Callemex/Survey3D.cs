@@ -68,9 +68,9 @@ namespace Callemex
             get
             {
                 var transform = SurveyTransform.Clone();
-                int thisDivisor = (SampleCount.X == 1) ? 1 : SampleCount.X - 1;
-                int otherDivisor = (SampleCount.Y == 1) ? 1 : SampleCount.Y - 1;
-                transform.Scale(1f / thisDivisor, 1f / otherDivisor);
+                int xDivisor = (SampleCount.X == 1) ? 1 : SampleCount.X - 1;
+                int yDivisor = (SampleCount.Y == 1) ? 1 : SampleCount.Y - 1;
+                transform.Scale(1f / xDivisor, 1f / yDivisor);
 
                 return transform;
             }

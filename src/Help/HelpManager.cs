@@ -38,9 +38,9 @@ namespace Viz.Help
         {
             ProcessStartInfo hhProcessStartInfo = new ProcessStartInfo();
 
-            string helpFilePath = System.Reflection.Assembly.GetExecutingAssembly().Location;
+            string assemblyPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
             hhProcessStartInfo.FileName = "hh";
-            hhProcessStartInfo.WorkingDirectory = Path.GetDirectoryName(helpFilePath);
+            hhProcessStartInfo.WorkingDirectory = Path.GetDirectoryName(assemblyPath);
 
             return hhProcessStartInfo;
         }
