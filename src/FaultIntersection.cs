@@ -29,7 +29,7 @@ namespace Viz
         /// <summary>Initializes a new instance of the <see cref="FaultIntersection"/> class.</summary>
         public FaultIntersection()
         {
-            this._lineSet = new SurfaceIntersectionLineSet((Callemex.Core.Geometry.SurfaceType)4);
+            this._lineSet = new SurfaceIntersectionLineSet(Callemex.Core.Geometry.SurfaceType.Fault);
             this._geometry = new FenceSlice();
             this._zFault = new ZFault();
         }
